@@ -241,7 +241,7 @@ namespace MathUtil
 			//rejection
 		Geometry.DoubleVector3D normVec,Geometry.DoubleVector3D tangVec)
 		{
-			// Removes the part of tangVec along normVec and normalizes; normVec must be unit
+			// Removes the part of normVec along tangVec and normalizes; tangVec must be unit
 			// length for this to be an exact rejection.
 			double scaleTangVec=-1.0*normVec.Dot(tangVec);
 			

@@ -1,0 +1,8 @@
+namespace Geometry
+{
+    public class DoubleVector2D
+    {
+        public double x;
+        public double y;
+    }
+}
