@@ -136,9 +136,9 @@ namespace MathUtil
 				}
 			}
 			
-			// The cached eigen decomposition is not cleared here, so call recalculate before
-			// reading eigen results again.
+			// The eigen results of the old matrix no longer apply.
 			this.mat=matPrime;
+			this.jacobi=null;
 			
 		}
 		

@@ -51,7 +51,7 @@ namespace MathUtil
 			
 			double angle=0.0;
 			//loop
-			while(Math.Abs(angle)<2*Math.PI)
+			for(int i=0;i<numberOfPointsPerContour;i++)
 			{
 				DoublePoint3D p=new DoublePoint3D(this.origin);
 				double cos=Math.Cos(angle);

@@ -123,8 +123,7 @@ namespace MathUtil.GeometryReference
 							if(Math.Abs(n2.y)>1e-10 || Math.Abs(n2.z)>1e-10){
 
 								//system is not singular?
-								if(Math.Abs(n1.y-n2.y)>1e-10 && Math.Abs(n1.z-n2.z)>1e-10 &&
-								   Math.Abs(n1.y-(-n2.y))>1e-10 && Math.Abs(n1.z-(-n2.z))>1e-10){
+								if(Math.Abs(n1.y*n2.z-n1.z*n2.y)>1e-10){
 								
 								
 									A.set(0, 0, n1.y);
@@ -159,7 +158,7 @@ namespace MathUtil.GeometryReference
 							if(Math.Abs(n2.x)>1e-10 || Math.Abs(n2.z)>1e-10){
 							
 								//system is not singular?
-								if(Math.Abs(n1.x-n2.x)>1e-10 && Math.Abs(n1.z-n2.z)>1e-10){
+								if(Math.Abs(n1.x*n2.z-n1.z*n2.x)>1e-10){
 								
 								
 									A.set(0, 0, n1.x);

@@ -200,7 +200,6 @@ namespace MathUtil.Transformation
 			}
 			
 			Matrix L_matrix = new Matrix(L);
-			Console.WriteLine("L:"+L_matrix.get(8,4));
 			Matrix negLInv = L_matrix.inverse();
 			Matrix V_matrix = new Matrix(V);
 			// Coefficient rows 0..n-1 are the radial weights, row n is the translation and rows
@@ -232,6 +231,7 @@ namespace MathUtil.Transformation
 					full_transMatrix[i][j] = arr_trans_2x2_mat[i][j];
 				}
 			}
+			full_transMatrix[2] = new double[3];
 			full_transMatrix[2][2] = 1.0;
 			
 			affineTrans = new Transform3D();
