@@ -16,10 +16,6 @@ namespace MathUtil.Tests
                 new DoublePoint3D(3, 4, 3), new DoublePoint3D(-1, 0, 3), new DoublePoint3D(2, 1, 3), new DoublePoint3D(0, 3, 3) });
 
             Check.Point(1, 2, 3, cov.GetMeanVector());
-            double[,] mat = cov.GetMat();
-            Assert.Equal(10.0 / 3, mat[0, 0], 9);
-            Assert.Equal(2, mat[0, 1], 9);
-            Assert.Equal(2, mat[1, 0], 9);
             Check.Point(16.0 / 3, 4.0 / 3, 0, cov.GetEigenValueVector());
             Check.Point(4 / Math.Sqrt(3), 2 / Math.Sqrt(3), 0, cov.GetEigenValueSqrtVector());
 
@@ -28,7 +24,12 @@ namespace MathUtil.Tests
             Assert.Equal(1, Math.Abs(vectors[0].Dot(new DoubleVector3D(r, r, 0))), 9);
             Assert.Equal(1, Math.Abs(vectors[1].Dot(new DoubleVector3D(r, -r, 0))), 9);
             Assert.Equal(1, Math.Abs(vectors[2].z), 9);
-            Assert.Equal(mat, cov.GetMat());
+
+            // The eigen analysis works on its own copy of the matrix.
+            double[,] mat = cov.GetMat();
+            Assert.Equal(10.0 / 3, mat[0, 0], 9);
+            Assert.Equal(2, mat[0, 1], 9);
+            Assert.Equal(2, mat[1, 0], 9);
         }
 
         [Fact]
