@@ -6,6 +6,7 @@ namespace MathUtil
     /// <summary>
     /// An ordered list of points, with a flag saying whether the outline is closed.
     /// </summary>
+    [System.Serializable]
     public class Contour
     {
         /// <summary>

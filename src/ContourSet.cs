@@ -81,8 +81,7 @@ namespace MathUtil
         public DoublePoint3D[] getAllContourPoints()
         {
             // The array is sized by counting all points first, so the array is filled without
-            // resizing. A contour whose point list is null adds 0 to the count, but the fill loop
-            // below still reads that list.
+            // resizing. A contour whose point list is null adds 0 to the count and is skipped.
             int totalCount = 0;
 
             foreach (Contour c in contourList)
@@ -95,6 +94,10 @@ namespace MathUtil
             int n = 0;
             foreach (Contour c in contourList)
             {
+                if (c.pointList == null)
+                {
+                    continue;
+                }
                 foreach (DoublePoint3D p in c.pointList) 
                 {
                     // Stores references to the contours' own points, not copies.
@@ -116,6 +119,10 @@ namespace MathUtil
             float n=0;
             foreach (Contour c in contourList)
             {
+                if (c.pointList == null)
+                {
+                    continue;
+                }
                 foreach (DoublePoint3D a in c.pointList)
                 {
                     p.Add(a);

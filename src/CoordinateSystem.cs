@@ -117,12 +117,10 @@ namespace MathUtil
 			//phi is the angle between the returned vector and xAxis within the xy-plane given by xAxis and yAxis
 		{
 			Geometry.DoubleVector3D xVector=new Geometry.DoubleVector3D(xAxis);
-			// The cosine and sine are cast to float, so the result carries single precision even
-			// though the vectors are double.
-			xVector.Scale((float)Math.Cos(phi));
+			xVector.Scale(Math.Cos(phi));
 			
 			Geometry.DoubleVector3D yVector=new Geometry.DoubleVector3D(this.yAxis);
-			yVector.Scale((float)Math.Sin(phi));
+			yVector.Scale(Math.Sin(phi));
 			
 			yVector.Add(xVector);
 			

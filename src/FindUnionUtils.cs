@@ -30,10 +30,14 @@ namespace MathUtil
 		
 		/// <summary>
 		/// Both arguments must be roots; the one with the more negative entry, the higher rank,
-		/// becomes the parent, and equal ranks raise the winner's rank.
+		/// becomes the parent, and equal ranks raise the winner's rank. The same root twice is
+		/// left as it is.
 		/// </summary>
 		public static int unionSets(int[] labelFusion,int root1,int root2){
 			
+			if(root1==root2){
+				return(root1);
+			}
 			if(labelFusion[root2]<labelFusion[root1]){
 				labelFusion[root1]=root2;
 				return(root2);

@@ -159,8 +159,16 @@ namespace MathUtil
             return new Matrix(X);
         }
 
+        /// <summary>
+        /// With more rows than columns this is the least squares inverse (A^T A)^-1 A^T.
+        /// </summary>
         public Matrix inverse()
         {
+            if (rows != cols)
+            {
+                Matrix T = transpose();
+                return T.times(this).inverse().times(T);
+            }
             Matrix I = new Matrix(rows, rows);
             for (int i = 0; i < rows; i++)
             {

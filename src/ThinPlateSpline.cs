@@ -135,12 +135,12 @@ namespace MathUtil
         {
             double z = InterpolateHeight(x, y);
 
-            // Each second difference spans 2*delta but divides by delta², and the mixed term
-            // likewise gives four times its derivative. For z = x², (4d² + 4d²)/d² = 8 = 4·2, so
-            // the result is 16 times the squared-curvature sum.
-            double dZdxdx = (InterpolateHeight(x - 2 * deltaX, y) + InterpolateHeight(x + 2 * deltaX, y) - 2 * z) / (deltaX * deltaX);
-            double dZdydy = (InterpolateHeight(x, y - 2 * deltaY) + InterpolateHeight(x, y + 2 * deltaY) - 2 * z) / (deltaY * deltaY);
-            double dZdxdy = (InterpolateHeight(x - deltaX, y - deltaY) + InterpolateHeight(x + deltaX, y + deltaY) - InterpolateHeight(x + deltaX, y - deltaY) - InterpolateHeight(x - deltaX, y + deltaY)) / (deltaX * deltaY);
+            // Each second difference spans 2*delta, so it divides by (2*delta)², and the mixed term
+            // by (2*deltaX)(2*deltaY). For z = x², (4d² + 4d²)/(4d²) = 2, and the result is the
+            // squared-curvature sum.
+            double dZdxdx = (InterpolateHeight(x - 2 * deltaX, y) + InterpolateHeight(x + 2 * deltaX, y) - 2 * z) / (4 * deltaX * deltaX);
+            double dZdydy = (InterpolateHeight(x, y - 2 * deltaY) + InterpolateHeight(x, y + 2 * deltaY) - 2 * z) / (4 * deltaY * deltaY);
+            double dZdxdy = (InterpolateHeight(x - deltaX, y - deltaY) + InterpolateHeight(x + deltaX, y + deltaY) - InterpolateHeight(x + deltaX, y - deltaY) - InterpolateHeight(x - deltaX, y + deltaY)) / (4 * deltaX * deltaY);
 
             return dZdxdx * dZdxdx + 2 * dZdxdy * dZdxdy + dZdydy * dZdydy;
         }

@@ -1,5 +1,6 @@
 namespace Geometry
 {
+    [System.Serializable]
     public class DoublePoint3D : Tuple3D
     {
         public DoublePoint3D()

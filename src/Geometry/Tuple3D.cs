@@ -4,6 +4,7 @@ namespace Geometry
     /// The coordinates and the arithmetic that DoublePoint3D and DoubleVector3D share. Each method
     /// changes this tuple in place.
     /// </summary>
+    [System.Serializable]
     public abstract class Tuple3D
     {
         public double x;

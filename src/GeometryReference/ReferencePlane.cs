@@ -95,9 +95,8 @@ namespace MathUtil.GeometryReference
 			
 			//check if the first two planes are parallel. In this case no cut is found
 			double cosKappa = n1.Dot(n2);
-			// Only same-direction normals are detected here; opposite normals pass and end in the
-			// solver branches.
-			if(Math.Abs(1.0-cosKappa)<1e-15){
+			// Same-direction and opposite normals both count as parallel.
+			if(Math.Abs(1.0-Math.Abs(cosKappa))<1e-15){
 				//planes are parallel
 				System.Console.WriteLine("obderia.cl.modeling.geometryReference.Plane.cut(): planes are parallel");
 				return null;
@@ -186,7 +185,7 @@ namespace MathUtil.GeometryReference
 				}
 			}
 			
-			// Last attempt on z=0; if it is also singular the support point stays at the origin.
+			// Last attempt on z=0; if it is also singular no cut is found.
 			if(pc2Flag){ //try z=0
 				
  								// in this case z=0, b does not change
@@ -204,7 +203,8 @@ namespace MathUtil.GeometryReference
 					supportVector.y=v.get(1, 0);
 					supportVector.z=0.0;
 				}catch (MatrixSingularException){
-					//no support vector found, it stays at 0,0,0
+					//no support vector found
+					return null;
 				}
 				
 			}

@@ -28,7 +28,7 @@ namespace MathUtil.Transformation
 			this(
 				sourceLandmarks,
 				targetLandmarks,
-				0
+				FUNCTION_TYPE_BOOKSTEIN3D
 			)
 		{
 		}
@@ -469,8 +469,8 @@ protected void calcCoefficients3D_extended() {
 }
 
 /// <summary>
-/// This variant fits the radial weights together with the side condition rows, but it never sets
-/// affineTrans.
+/// This variant fits the radial weights together with the side condition rows, an (n+4) x n system
+/// solved in the least squares sense, but it never sets affineTrans.
 /// </summary>
 protected void calcCoefficients3D_pureRadial() {
 	bool verbose = false;
@@ -479,7 +479,7 @@ protected void calcCoefficients3D_pureRadial() {
 	}
 	double[][] K = new double[nrOfLandmarks+4][];
 	double[][] V = new double[3][];
-	for (int i = 0; i < nrOfLandmarks; i++) {
+	for (int i = 0; i < nrOfLandmarks+4; i++) {
 		K[i] = new double[nrOfLandmarks];				
 	}
 	for (int i = 0; i < 3; i++) {

@@ -55,6 +55,7 @@ namespace MathUtil.Tests
         {
             ReferencePlane z1 = new ReferencePlane(new DoubleVector3D(0, 0, 1), 1);
             Assert.Null(z1.cut(new ReferencePlane(new DoubleVector3D(0, 0, 3), 2)));
+            Assert.Null(z1.cut(new ReferencePlane(new DoubleVector3D(0, 0, -1), 2)));
             DoublePoint3D far = z1.cut(new ReferenceLine(new DoublePoint3D(0, 0, 0), new DoublePoint3D(1, 0, 0)), 1e-9);
             Assert.True(double.IsPositiveInfinity(far.x));
         }

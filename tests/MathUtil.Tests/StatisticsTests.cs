@@ -68,6 +68,11 @@ namespace MathUtil.Tests
             FindUnionUtils.union(labels, 4, 0);
             Assert.Equal(0, FindUnionUtils.find(labels, 4));
             Assert.Equal(-3, labels[0]);
+
+            // Joining two members of one set leaves its root a root.
+            FindUnionUtils.union(labels, 1, 4);
+            Assert.Equal(0, FindUnionUtils.find(labels, 1));
+            Assert.Equal(-3, labels[0]);
         }
 
         [Fact]

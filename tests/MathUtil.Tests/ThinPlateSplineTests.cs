@@ -77,15 +77,38 @@ namespace MathUtil.Tests
         }
 
         [Theory]
+        [InlineData(0)]
         [InlineData(TransformationFieldTPS.FUNCTION_TYPE_BOOKSTEIN2D)]
         [InlineData(TransformationFieldTPS.FUNCTION_TYPE_BOOKSTEIN3D)]
         public void LandmarkWarpMapsEachSourceToItsTarget(int kernel)
         {
             DoublePoint3D[] target = Cube.Select(p => new DoublePoint3D(p.x + 0.1 * p.y * p.z, p.y, p.z + 0.2 * p.x)).ToArray();
-            TransformationFieldTPS warp = new TransformationFieldTPS(Cube, target, kernel);
+            // 0 stands for the constructor without a kernel type.
+            TransformationFieldTPS warp = kernel == 0 ? new TransformationFieldTPS(Cube, target) : new TransformationFieldTPS(Cube, target, kernel);
             for (int i = 0; i < Cube.Length; i++)
             {
                 Check.Point(target[i].x, target[i].y, target[i].z, warp.transform(Cube[i]));
+            }
+        }
+
+        class PureRadialFit : TransformationFieldTPS
+        {
+            public PureRadialFit(DoublePoint3D[] source, DoublePoint3D[] target) : base(source, target, FUNCTION_TYPE_BOOKSTEIN3D)
+            {
+                calcCoefficients3D_pureRadial();
+            }
+        }
+
+        [Fact]
+        public void PureRadialFitFindsWeightsThatMeetTheSideConditions()
+        {
+            // These weights sum to zero against 1, x, y and z of the landmarks, so the fit must find them.
+            double[] w = { 2, -1, -1, -1, 1, 0 };
+            DoublePoint3D[] target = Cube.Select(p => new DoublePoint3D(Cube.Select((q, j) => w[j] * p.Distance(q)).Sum(), 0, 0)).ToArray();
+            PureRadialFit warp = new PureRadialFit(Cube, target);
+            for (int i = 0; i < Cube.Length; i++)
+            {
+                Check.Point(target[i].x, 0, 0, warp.transform(Cube[i]));
             }
         }
 
