@@ -42,9 +42,9 @@ namespace MathUtil
         /// <summary>
         /// Passed to calculateSpline to choose which coordinate arrays receive the result.
         /// </summary>
-        private static int xCoordinate = 0;
-        private static int yCoordinate = 1;
-        private static int zCoordinate = 2;
+        private const int xCoordinate = 0;
+        private const int yCoordinate = 1;
+        private const int zCoordinate = 2;
 
         public BSpline(int order, List<DoublePoint3D> vertices, double stepSize, bool calcDerivatives, int interpolationType) 
         {
@@ -169,8 +169,7 @@ namespace MathUtil
             List<double> splineVector = new List<double>();
             foreach (double x in xSplineCoordinates)
             {
-                double splineValue = (double)x;
-                splineVector.Add(splineValue);             
+                splineVector.Add(x);
             }
             return splineVector;
         }
@@ -305,8 +304,8 @@ namespace MathUtil
                     {
                         double tempLeft = (position - knotVector[i]) / (knotVector[i + j] - knotVector[i]);
                         double tempRight = (knotVector[i + j + 1] - position) / (knotVector[i + j + 1] - knotVector[i + 1]);
-                        double tempLeft2 = (j / (double)(knotVector[i + j] - knotVector[i]));
-                        double tempRight2 = (-j / (double)(knotVector[i + j + 1] - knotVector[i + 1]));
+                        double tempLeft2 = (j / (knotVector[i + j] - knotVector[i]));
+                        double tempRight2 = (-j / (knotVector[i + j + 1] - knotVector[i + 1]));
 
                         if (double.IsNaN(tempLeft) || double.IsNegativeInfinity(tempLeft) || double.IsPositiveInfinity(tempLeft))
                         {
@@ -363,8 +362,8 @@ namespace MathUtil
                     {
                         double tempLeft = (position - knotVector[i]) / (knotVector[i + j] - knotVector[i]);
                         double tempRight = (knotVector[i + j + 1] - position) / (knotVector[i + j + 1] - knotVector[i + 1]);
-                        double tempLeft2 = (j / (double)(knotVector[i + j] - knotVector[i]));
-                        double tempRight2 = (-j / (double)(knotVector[i + j + 1] - knotVector[i + 1]));
+                        double tempLeft2 = (j / (knotVector[i + j] - knotVector[i]));
+                        double tempRight2 = (-j / (knotVector[i + j + 1] - knotVector[i + 1]));
 
                         if (double.IsNaN(tempLeft) || double.IsNegativeInfinity(tempLeft) || double.IsPositiveInfinity(tempLeft))
                         {
@@ -526,21 +525,21 @@ namespace MathUtil
             // constructors never fill the y or z arrays, so that getter then fails.
             switch (coordinate)
             {
-                case 0:
+                case xCoordinate:
                     deBoorXCoordinates = new double[deBoorVector.Length];
                     for (int i = 0; i < deBoorVector.Length; i++)
                     {
                         deBoorXCoordinates[i] = deBoorVector[i][0];
                     }
                     break;
-                case 1:
+                case yCoordinate:
                     deBoorYCoordinates = new double[deBoorVector.Length];
                     for (int i = 0; i < deBoorVector.Length; i++)
                     {
                         deBoorYCoordinates[i] = deBoorVector[i][0];
                     }
                     break;
-                case 2:
+                case zCoordinate:
                     deBoorZCoordinates = new double[deBoorVector.Length];
                     for (int i = 0; i < deBoorVector.Length; i++)
                     {
@@ -550,7 +549,7 @@ namespace MathUtil
             }
 
             double position = 0;
-	        Matrix tempMatrix = new Matrix(deBoorVector);
+	        Matrix deBoorMatrix = new Matrix(deBoorVector);
             double[][] basisFunctionMatrix = new double[(int) (parametrisedVector[parametrisedVector.Length - 1] / stepSize) + 1][];
             double[][] basisFunctionDerivativeMatrix = null;
             double[][] basisFunctionSecondDerivativeMatrix = null;
@@ -565,7 +564,7 @@ namespace MathUtil
             for (int jTmp = 0; jTmp <= stepNr; jTmp++)
             {
                 position = jTmp / (double) stepNr;
-                List<List<double>> BSplineBasisfunctionList = calculateBSplineBasisfunction(knotVector, (double)position);
+                List<List<double>> BSplineBasisfunctionList = calculateBSplineBasisfunction(knotVector, position);
                 List<double> tempVector = BSplineBasisfunctionList[order - 1];
 
                 List<List<double>> BSplineBasisfunctionDerivativeList = null;
@@ -575,10 +574,10 @@ namespace MathUtil
 
                 if (calcDerivatives)
                 {
-                    BSplineBasisfunctionDerivativeList = calculateBSplineBasisfunctionDerivative(knotVector, (double)position, BSplineBasisfunctionList);
+                    BSplineBasisfunctionDerivativeList = calculateBSplineBasisfunctionDerivative(knotVector, position, BSplineBasisfunctionList);
                     tempVector2 = BSplineBasisfunctionDerivativeList[order - 1];
                     
-                    BSplineBasisfunctionSecondDerivativeList = calculateBSplineBasisfunctionSecondDerivative(knotVector, (double)position, BSplineBasisfunctionDerivativeList);
+                    BSplineBasisfunctionSecondDerivativeList = calculateBSplineBasisfunctionSecondDerivative(knotVector, position, BSplineBasisfunctionDerivativeList);
                     tempVector3 = BSplineBasisfunctionSecondDerivativeList[order - 1];
                     basisFunctionDerivativeMatrix[jTmp] = new double[inputVector.Length];
                     basisFunctionSecondDerivativeMatrix[jTmp] = new double[inputVector.Length];
@@ -603,20 +602,20 @@ namespace MathUtil
             // Each sampled coordinate is the dot product of its row of basis values with the
             // control points. Applying the same product to the derivative rows gives the
             // derivatives of the curve.
-            Matrix solution = basisFunction.times(tempMatrix);
+            Matrix solution = basisFunction.times(deBoorMatrix);
 
             Matrix derivativeSolution = null;
             Matrix secondDerivativeSolution = null;
             if (calcDerivatives)
             {
                 Matrix basisFunctionDerivative = new Matrix(basisFunctionDerivativeMatrix);
-                derivativeSolution = basisFunctionDerivative.times(tempMatrix);
+                derivativeSolution = basisFunctionDerivative.times(deBoorMatrix);
                 Matrix basisFunctionSecondDerivative = new Matrix(basisFunctionSecondDerivativeMatrix);
-                secondDerivativeSolution = basisFunctionSecondDerivative.times(tempMatrix);
+                secondDerivativeSolution = basisFunctionSecondDerivative.times(deBoorMatrix);
             }
             switch (coordinate)
             {
-                case 0:
+                case xCoordinate:
                     xSplineCoordinates = new double[solution.getRowDimension()];
           
                     if (calcDerivatives)
@@ -638,7 +637,7 @@ namespace MathUtil
                         }
                     }
                     break;
-                case 1:
+                case yCoordinate:
                     ySplineCoordinates = new double[solution.getRowDimension()];
                   
                     if (calcDerivatives)
@@ -660,7 +659,7 @@ namespace MathUtil
                         }
                     }
                     break;
-                case 2:
+                case zCoordinate:
                     zSplineCoordinates = new double[solution.getRowDimension()];
                     if (calcDerivatives)
                     {
@@ -686,24 +685,24 @@ namespace MathUtil
         /// </summary>
         public double calculateSplineLength()
         {
-            List<DoublePoint3D> args = getSplinePointList();
+            List<DoublePoint3D> points = getSplinePointList();
 
             double length = 0;
-            for (int i = 1; i < args.Count; i++)
+            for (int i = 1; i < points.Count; i++)
             {
-               length = length + Math.Abs(args[i].Distance(args[i - 1]));
+               length = length + Math.Abs(points[i].Distance(points[i - 1]));
             }
             return length;
         }
 
         public double calculateSplineLength2D()
         {
-            List<DoublePoint2D> args = getSpline2DPointList();
+            List<DoublePoint2D> points = getSpline2DPointList();
 
             double length = 0;
-            for (int i = 1; i < args.Count; i++)
+            for (int i = 1; i < points.Count; i++)
             {
-                length = length + Math.Abs(args[i].Distance(args[i - 1]));
+                length = length + Math.Abs(points[i].Distance(points[i - 1]));
             }
             return length;
         }
@@ -715,7 +714,7 @@ namespace MathUtil
         /// consecutive parameters. For example, with order 4, knot[j+3] = (u[j] + u[j+1] + u[j+2])
         /// / 3.
         /// </summary>
-        public double[] calculateKnotVector(double[] inputVector, double[] xValues)
+        public double[] calculateKnotVector(double[] inputVector, double[] parametrisedVector)
         {
 
             //number of knots specified in the tessis
@@ -724,8 +723,8 @@ namespace MathUtil
 
             for (int i = 0; i < order; i++)
             {
-                knotVector[i] = xValues[0];
-                knotVector[knotVector.Length - 1 - i] = xValues[inputVector.Length-1];
+                knotVector[i] = parametrisedVector[0];
+                knotVector[knotVector.Length - 1 - i] = parametrisedVector[inputVector.Length-1];
             }
 
             for (int j = 1; j <= inputVector.Length - 1 - order + 1; j++)
@@ -733,7 +732,7 @@ namespace MathUtil
                 double temp = 0;
                 for (int i = j; i <= j + order - 2; i++)
                 {
-                    temp += xValues[i];
+                    temp += parametrisedVector[i];
                 }
                 // Averaging keeps each knot between parameters, which keeps the collocation matrix
                 // solvable for increasing parameters.
@@ -777,8 +776,7 @@ namespace MathUtil
                     if (i > 0)
                     {
                         //calculate part of vector [u_0 = 0, u_n = 1]
-                        DoublePoint3D point = vertices[i];
-                        temp = (double)(Math.Abs(point.Distance(vertices[i-1]))) / (double) length * ( upperBoundParameter - lowerBoundParameter);              
+                        temp = Math.Abs(vertices[i].Distance(vertices[i-1])) / length * ( upperBoundParameter - lowerBoundParameter);              
                         parametrisedVector[i] = parametrisedVector[i-1] + temp;
                     }
                     else
@@ -788,7 +786,7 @@ namespace MathUtil
                 }
                 // The last value is set directly rather than summed, so that rounding cannot leave
                 // it just short of the bound. The loop above never reaches this index.
-                parametrisedVector[parametrisedVector.Length-1] = (double)upperBoundParameter;
+                parametrisedVector[parametrisedVector.Length-1] = upperBoundParameter;
             }
 
             //centripetal method
@@ -807,7 +805,7 @@ namespace MathUtil
                     {
                         //calculate part of vector [u_0 = 0, u_n = 1]
                        
-                        temp = Math.Sqrt(Math.Abs(vertices[i].Distance(vertices[i - 1]))) / (double)length * (upperBoundParameter - lowerBoundParameter);
+                        temp = Math.Sqrt(Math.Abs(vertices[i].Distance(vertices[i - 1]))) / length * (upperBoundParameter - lowerBoundParameter);
                         parametrisedVector[i] = parametrisedVector[i-1] + temp;
                     }
                     
@@ -816,7 +814,7 @@ namespace MathUtil
                         parametrisedVector[i] = lowerBoundParameter;
                     }
                 }
-                parametrisedVector[parametrisedVector.Length-1] = (double)upperBoundParameter;
+                parametrisedVector[parametrisedVector.Length-1] = upperBoundParameter;
             }
 
             else
@@ -861,8 +859,7 @@ namespace MathUtil
                     if (i > 0)
                     {
                         //calculate part of vector [u_0 = 0, u_n = 1]
-                        DoublePoint2D point = vertices[i];
-                        temp = (double)(Math.Abs(point.Distance(vertices[i - 1]))) / (double)length * (upperBoundParameter - lowerBoundParameter);
+                        temp = Math.Abs(vertices[i].Distance(vertices[i - 1])) / length * (upperBoundParameter - lowerBoundParameter);
                         parametrisedVector[i] = parametrisedVector[i - 1] + temp;
                     }
                     else
@@ -870,7 +867,7 @@ namespace MathUtil
                         parametrisedVector[i] = lowerBoundParameter;
                     }
                 }
-                parametrisedVector[parametrisedVector.Length - 1] = (double)upperBoundParameter;
+                parametrisedVector[parametrisedVector.Length - 1] = upperBoundParameter;
             }
 
             //centripetal method
@@ -888,7 +885,7 @@ namespace MathUtil
                     if (i > 0)
                     {
                         //calculate part of vector [u_0 = 0, u_n = 1]
-                        temp = Math.Sqrt(Math.Abs(vertices[i].Distance(vertices[i - 1]))) / (double)length * (upperBoundParameter - lowerBoundParameter);
+                        temp = Math.Sqrt(Math.Abs(vertices[i].Distance(vertices[i - 1]))) / length * (upperBoundParameter - lowerBoundParameter);
                         parametrisedVector[i] = parametrisedVector[i - 1] + temp;
                     }
 
@@ -897,7 +894,7 @@ namespace MathUtil
                         parametrisedVector[i] = lowerBoundParameter;
                     }
                 }
-                parametrisedVector[parametrisedVector.Length - 1] = (double)upperBoundParameter;
+                parametrisedVector[parametrisedVector.Length - 1] = upperBoundParameter;
             }
 
             else
