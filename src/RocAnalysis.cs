@@ -57,10 +57,10 @@ namespace MathUtil
                 var curTpr = tp / (tp + fn);
                 // tn/(fp+tn) is specificity; one minus it is the false positive rate on the
                 // x-axis.
-                var curFpr = tn / (fp + tn);
-                var curFpr2 = 1.0 - curFpr;
-                auc += (curFpr2 - prevFpr) * (curTpr + prevTpr) / 2;
-                prevFpr = curFpr2;
+                var curTnr = tn / (fp + tn);
+                var curFpr = 1.0 - curTnr;
+                auc += (curFpr - prevFpr) * (curTpr + prevTpr) / 2;
+                prevFpr = curFpr;
                 prevTpr = curTpr;
             }
 
@@ -99,10 +99,10 @@ namespace MathUtil
                 }
                 // ROC計算
                 var curTpr = tp / (tp + fn);
-                var curFpr = tn / (fp + tn);
-                var curFpr2 = 1.0 - curFpr;
-                auc += (curFpr2 - prevFpr) * (curTpr + prevTpr) / 2;
-                prevFpr = curFpr2;
+                var curTnr = tn / (fp + tn);
+                var curFpr = 1.0 - curTnr;
+                auc += (curFpr - prevFpr) * (curTpr + prevTpr) / 2;
+                prevFpr = curFpr;
                 prevTpr = curTpr;
             }
 
@@ -118,27 +118,25 @@ namespace MathUtil
         {
             // Negatives are tagged y = -1 and positives y = 1; the y >= 0 test below splits them
             // back.
-            var alll = new List<DoublePoint2D>();
+            var all = new List<DoublePoint2D>();
             foreach (var v in dataNeg)
             {
-                double s = (double)v;
-                alll.Add(new DoublePoint2D(s, -1));
+                all.Add(new DoublePoint2D(v, -1));
             }
             foreach (var v in dataPos)
             {
-                double s = (double)v;
-                alll.Add(new DoublePoint2D(s, 1));
+                all.Add(new DoublePoint2D(v, 1));
             }
             var list = new List<double>();
             Random rand1 = new Random();
             for (int cha = 0; cha < 1000; cha++)
             {
                 var list1 = new List<int>();
-                for (int ii = 0; ii < alll.Count; ii++)
+                for (int ii = 0; ii < all.Count; ii++)
                     list1.Add(ii);
                 var list2 = new List<int>();
                 // The loop runs while j < randRatio * count. With 10 samples and 0.66 it takes 7.
-                for (int j = 0; j < randRatio * alll.Count; j++)
+                for (int j = 0; j < randRatio * all.Count; j++)
                 {
                     int a = rand1.Next(list1.Count);
                     list2.Add(list1[a]);
@@ -148,8 +146,8 @@ namespace MathUtil
                 var data0 = new List<double>();
                 foreach (var ii in list2)
                 {
-                    double s = alll[ii].x;
-                    if (alll[ii].y >= 0)
+                    double s = all[ii].x;
+                    if (all[ii].y >= 0)
                         datal.Add(s);
                     else
                         data0.Add(s);
@@ -165,7 +163,7 @@ namespace MathUtil
         private static double getStdev(List<double> vals)
         {
             double sum = 0, sum2 = 0, n = vals.Count;
-            foreach (var val in vals) { double val2 = (double)val; sum += val2; sum2 += val2 * val2; }
+            foreach (var val in vals) { sum += val; sum2 += val * val; }
             // Population standard deviation (divides by n), computed from the sum and the sum of
             // squares. An empty list gives NaN.
             double stdev = Math.Sqrt((sum2 - sum * sum / n) / n);
