@@ -200,12 +200,12 @@ namespace MathUtil.Transformation
 			}
 			
 			Matrix L_matrix = new Matrix(L);
-			Matrix negLInv = L_matrix.inverse();
+			Matrix LInv = L_matrix.inverse();
 			Matrix V_matrix = new Matrix(V);
 			// Coefficient rows 0..n-1 are the radial weights, row n is the translation and rows
 			// n+1..n+2 are the linear part. For n = 4 the translation is row 4 and the linear part
 			// is rows 5-6.
-			Matrix coeffMatrix = negLInv.times(V_matrix.transpose());
+			Matrix coeffMatrix = LInv.times(V_matrix.transpose());
 			double[][] arr_coeMat = coeffMatrix.getArray();
 			
 			// Case: 2D
@@ -260,7 +260,7 @@ protected void calcCoefficients3D()
 	double[][] V = new double[3][];
 	for (int i = 0; i < 3; i++) {
 		// Columns n..n+3 stay zero, which gives the side conditions on the weights.
-		V[i] = new double[nrOfLandmarks+4];;
+		V[i] = new double[nrOfLandmarks+4];
 	}
 	for (int i = 0; i < nrOfLandmarks+4; i++) {
 		P[i] = new double[nrOfLandmarks+4];
@@ -287,9 +287,9 @@ protected void calcCoefficients3D()
 	}
 	
 	Matrix P_matrix = new Matrix(P);
-	Matrix negPInv = P_matrix.inverse();
+	Matrix PInv = P_matrix.inverse();
 	Matrix V_matrix = new Matrix(V);
-	Matrix coeffMatrix = negPInv.times(V_matrix.transpose());
+	Matrix coeffMatrix = PInv.times(V_matrix.transpose());
 
 	if (verbose) {
 		System.Console.WriteLine("coeffMatrix:"+coeffMatrix.get(8,4));
@@ -363,7 +363,7 @@ protected void calcCoefficients3D_extended() {
 		L[nrOfLandmarks+i] = new double[nrOfLandmarks+4];
 	}
 	for (i = 0; i < 3; i++) {
-		V[i] = new double[nrOfLandmarks+4];;
+		V[i] = new double[nrOfLandmarks+4];
 	}
 	
 	for (i = 0; i < nrOfLandmarks; i++) {
@@ -400,12 +400,12 @@ protected void calcCoefficients3D_extended() {
 	if (verbose) {
 		System.Console.WriteLine("L:"+L_matrix.get(8,4));
 	}
-	Matrix negLInv = L_matrix.inverse();
+	Matrix LInv = L_matrix.inverse();
 	if (verbose) {
-		System.Console.WriteLine("Linv:"+negLInv.get(8,4));
+		System.Console.WriteLine("Linv:"+LInv.get(8,4));
 	}
 	Matrix V_matrix = new Matrix(V);
-	Matrix coeffMatrix = negLInv.times(V_matrix.transpose());
+	Matrix coeffMatrix = LInv.times(V_matrix.transpose());
 
 	if (verbose) {
 		System.Console.WriteLine("coeffMatrix:"+coeffMatrix.get(8,4));
@@ -483,7 +483,7 @@ protected void calcCoefficients3D_pureRadial() {
 		K[i] = new double[nrOfLandmarks];				
 	}
 	for (int i = 0; i < 3; i++) {
-		V[i] = new double[nrOfLandmarks+4];;
+		V[i] = new double[nrOfLandmarks+4];
 	}
 	
 	for (int i = 0; i < nrOfLandmarks; i++) {
@@ -572,7 +572,7 @@ protected void calcCoefficients3D_pureRadial2() {
 		K[i] = new double[nrOfLandmarks];				
 	}
 	for (i = 0; i < 3; i++) {
-		V[i] = new double[nrOfLandmarks];;
+		V[i] = new double[nrOfLandmarks];
 	}
 	
 	for (i = 0; i < nrOfLandmarks; i++) {
