@@ -129,7 +129,7 @@ namespace MathUtil
                     n = n + 1;
                 }
             }
-            p.Scale((double)(1/n));
+            p.Scale(1/n);
             return p;
         }
     }

@@ -55,13 +55,11 @@ namespace MathUtil
 		public static int findRootLabel(ref Hashtable labelFusion, int label){
 						
 			int r = label;
-			int l;
 
 			// Follows the mapping until a label has no entry; a cycle in the table would never
 			// end.
 			while(labelFusion.ContainsKey(r)){
-				l = (int)labelFusion[r];
-				r = l;
+				r = (int)labelFusion[r];
 			}
 			
 			return(r);

@@ -234,9 +234,7 @@ namespace MathUtil.GeometryReference
 	    	p.Scale(len);
 	    	p.ScaleAdd(line.DistFromOrigin,new Geometry.DoublePoint3D(line.Normal),p);
 	    	
-	    	Geometry.DoublePoint3D pCpy=new Geometry.DoublePoint3D(p);
-	    	
-	    	return (pCpy);
+	    	return (p);
 	    }
 		
 		public double signedDistance(Geometry.FloatPoint3D p){
